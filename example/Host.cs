@@ -97,6 +97,16 @@ public static class Host
 		{
 			return "its collider is off";
 		}
+		for (int i = 0; i < goTapped.transform.childCount; i++)
+		{
+			// A child with a collider and no button of its own (a lock) is drawn over it and takes the tap.
+			GameObject goChild = goTapped.transform.GetChild(i).gameObject;
+			if (goChild.activeSelf && goChild.GetComponent<BoxCollider>() != null && goChild.GetComponent<BoxCollider>().enabled
+				&& goChild.GetComponent<MyButton>() == null)
+			{
+				return "covered by " + pathOf(goChild);
+			}
+		}
 		if (goTapped.GetComponent<MyButton>() == null)
 		{
 			return "no button at " + strPath;

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The saved progress and purchases. A purchase is saved under its product id as "1".
+/// The saved progress and purchases. A purchase is saved as "1" under "Purchase_" and its
+/// product id, apart from the rest of the save, so that resetting the save keeps it.
 /// </summary>
 public class PPManager : MonoBehaviour
 {
@@ -33,14 +34,19 @@ public class PPManager : MonoBehaviour
 		getPP(strKey);
 	}
 
+	/// <summary>
+	/// "1" when bought, else "0".
+	/// </summary>
 	public string getPPPurchase(string strProductId)
 	{
-		return PlayerPrefs.GetString(strProductId);
+		string strPurchase = PlayerPrefs.GetString("Purchase_" + strProductId);
+
+		return strPurchase == string.Empty ? "0" : strPurchase;
 	}
 
 	public void setPPPurchase(string strProductId)
 	{
-		PlayerPrefs.SetString(strProductId, "1");
+		PlayerPrefs.SetString("Purchase_" + strProductId, "1");
 		PlayerPrefs.Save();
 	}
 }

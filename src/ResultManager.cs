@@ -217,9 +217,11 @@ public class ResultManager : MonoBehaviour
 		AudioManager.instance._Play("button");
 		StartCoroutine("scMoveTitleScene");
 	}
-	private IEnumerator scMakeTitle()
+	private IEnumerator scMoveTitleScene()
 	{
 		yield return new WaitForSeconds(3.5f);
+		AppManager.instance.strLoadScene = "Title";
+		AppManager.instance.setMoveScene("Load");
 	}
 	public void touchAvailable()
 	{

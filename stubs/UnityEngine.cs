@@ -657,6 +657,8 @@ namespace UnityEngine
 	/// onField) and "Component.member=value" (a serialized value; a list is comma-separated).</summary>
 	public static class ViewText
 	{
+		static Dictionary<string, Type> dicType = new Dictionary<string, Type>();
+
 		public static void read(string[] arrLine, Transform trRoot, Action<string, GameObject> onField)
 		{
 			foreach (string strLine in arrLine)
@@ -683,8 +685,12 @@ namespace UnityEngine
 				}
 				foreach (string strType in column(arrCol, 1))
 				{
-					go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetExportedTypes())
-						.First(t => t.Name == strType && typeof(Component).IsAssignableFrom(t)));
+					if (!dicType.ContainsKey(strType))
+					{
+						dicType[strType] = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic).SelectMany(a => a.GetExportedTypes())
+							.First(t => t.Name == strType && typeof(Component).IsAssignableFrom(t));
+					}
+					go.AddComponent(dicType[strType]);
 				}
 				foreach (string strFlag in column(arrCol, 2))
 				{

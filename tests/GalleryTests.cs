@@ -50,10 +50,11 @@ public class GalleryTests : TestScene
 		Assert.Equal("chara04_face01", sprite(strDetail + "/Face").spriteName);
 		Assert.Equal("chara04_me1", sprite(strDetail + "/Eye").spriteName);
 		Assert.Equal("Chara04", sprite(strDetail).atlas.gameObject.name);
-		Assert.NotNull(find("GalleryDetail/Card2Lock"));
+		Assert.NotNull(find("GalleryDetail/Tab2Off/Card2Lock"));
+		Assert.StartsWith("covered by", Host.tap("GalleryDetail/Tab2Off"));
 
 		tap("GalleryMenu/Card1");
-		Assert.Null(find("GalleryDetail/Card2Lock"));
+		Assert.Null(find("GalleryDetail/Tab2Off/Card2Lock"));
 		Assert.NotNull(find("GalleryDetail/FaceUp"));
 	}
 
