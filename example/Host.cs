@@ -16,6 +16,7 @@ public static class Host
 	static readonly string[] strArrKeptObject = { "PPManager", "AppManager", "AudioManager", "AdsManager" };
 	static Dictionary<AudioSource, int> dicOneShot = new Dictionary<AudioSource, int>();
 	static int iInterstitialShown;
+	static int iMoviePlayed;
 	static MonoBehaviour mbManager;
 
 	/// <summary>
@@ -28,6 +29,7 @@ public static class Host
 		Debug.listLog.Clear();
 		dicOneShot.Clear();
 		iInterstitialShown = AdNetworkInterstitial.iShowCount;
+		iMoviePlayed = 0;
 
 		new GameObject("PPManager").AddComponent<PPManager>();
 		new GameObject("AppManager").AddComponent<AppManager>();
@@ -153,6 +155,13 @@ public static class Host
 		{
 			sb.AppendLine("ad network: interstitial asked for (" + AdNetworkInterstitial.strLastRequest + ")");
 			iInterstitialShown = AdNetworkInterstitial.iShowCount;
+		iMoviePlayed = 0;
+		}
+		GameObject goMovie = GameObject.Find("AdfurikunMovieRewardUtility");
+		if (goMovie != null && goMovie.GetComponent<AdfurikunMovieRewardUtility>().iPlayCount != iMoviePlayed)
+		{
+			sb.AppendLine("ad network: reward movie played and reported watched");
+			iMoviePlayed = goMovie.GetComponent<AdfurikunMovieRewardUtility>().iPlayCount;
 		}
 		Debug.listLog.ForEach(s => sb.AppendLine("engine error: " + s));
 		Debug.listLog.Clear();

@@ -125,8 +125,8 @@ public class ResultManager : MonoBehaviour
 
 		// chkMovieShow is the last test in this condition, so it runs only when the earlier tests
 		// pass. It has side effects: it records the date and may show an interstitial.
-		if(!AppManager.instance.bkakinNoAd && chkMovieShow() &&
-		   				!AppManager.instance.bMugenDango)
+		if(!AppManager.instance.bkakinNoAd &&
+		   				!AppManager.instance.bMugenDango && chkMovieShow())
 			StartCoroutine("scMovieStart");
 	}
 
@@ -162,6 +162,7 @@ public class ResultManager : MonoBehaviour
 		yield return new WaitForSeconds(4f);
 		
 		//視聴完了時に報酬を付与できるプレイスメントの表示を開始する
+		GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>().onMovieWatched = ctrlPopUpAfterMovieCM;
 		GameObject.Find("AdfurikunMovieRewardUtility").GetComponent<AdfurikunMovieRewardUtility>().playMovieReward();
 	}
 
@@ -500,8 +501,8 @@ public class ResultManager : MonoBehaviour
 			goSenbeiNum.GetComponent<UILabel>().text = iKaifukuSenbeiTicketNum.ToString();
 			//回復する処理
 		}
-		// The add is not capped here. Example: 0.9 plus 0.2 gives 1.1, and 1.1 is what gets shown
-		// and saved.
+		// The add is not capped here, but NGUI clamps fillAmount to 0..1: 0.9 plus 0.2 is shown and
+		// saved as 1.
 		goPowerGauge.GetComponent<UISprite>().fillAmount += float.Parse(strArrArgs[0]);
 		//10カ所以上あった場合の対処
 		float fPowerAfter1 = goPowerGauge.GetComponent<UISprite>().fillAmount;
@@ -777,10 +778,10 @@ public class ResultManager : MonoBehaviour
 		,"OK");
 		setPopUpBtnAddFunc("MoveAfter");
 		// The count is read again from PlayerPrefs instead of taken from the field. The reward is
-		// then saved as that stored value plus one.
-		iKaifukuSenbeiTicketNum = PlayerPrefs.GetInt("kaifuku_ticket_senbei");
-		goSenbeiNum.GetComponent<UILabel>().text = (iKaifukuSenbeiTicketNum+1).ToString();
-		PlayerPrefs.SetInt("kaifuku_ticket_senbei",iKaifukuSenbeiTicketNum+1);
+		// then saved as that stored value plus one, and the field keeps the saved count.
+		iKaifukuSenbeiTicketNum = PlayerPrefs.GetInt("kaifuku_ticket_senbei")+1;
+		goSenbeiNum.GetComponent<UILabel>().text = iKaifukuSenbeiTicketNum.ToString();
+		PlayerPrefs.SetInt("kaifuku_ticket_senbei",iKaifukuSenbeiTicketNum);
 		PlayerPrefs.Save();
 	}
 
