@@ -44,9 +44,10 @@ public class AppManager : MonoBehaviour
 	{
 		instance = this;
 
-		iYear = DateTime.Today.Year;
-		iMonth = DateTime.Today.Month;
-		iDay = DateTime.Today.Day;
+		DateTime dtToday = DateTime.Today;
+		iYear = dtToday.Year;
+		iMonth = dtToday.Month;
+		iDay = dtToday.Day;
 
 		bkakinNoAd = PPManager.instance.getPPPurchase("yotumegami_noad") == "1";
 		bkakinSkipBtn = PPManager.instance.getPPPurchase("yotumegami_skip") == "1";

@@ -23,9 +23,8 @@ namespace UnityEngine
 			{
 				return;
 			}
-			go.transform.parent = null;
-			EngineLoop.listRoot.Remove(go);
 			go.markDestroyed();
+			go.transform.parent = null;
 		}
 
 		/// <summary>Copies a loaded view into the scene as "name(Clone)".</summary>
