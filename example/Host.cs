@@ -99,14 +99,19 @@ public static class Host
 		{
 			return "its collider is off";
 		}
-		for (int i = 0; i < goTapped.transform.childCount; i++)
+		// A child with a collider and no button of its own (a lock) is drawn over it and takes the tap;
+		// so does a sibling like that with a higher widget depth, as NGUI gives the touch to the widget on top.
+		List<GameObject> listCover = childrenOf(goTapped.transform);
+		if (goTapped.transform.parent != null)
 		{
-			// A child with a collider and no button of its own (a lock) is drawn over it and takes the tap.
-			GameObject goChild = goTapped.transform.GetChild(i).gameObject;
-			if (goChild.activeSelf && goChild.GetComponent<BoxCollider>() != null && goChild.GetComponent<BoxCollider>().enabled
-				&& goChild.GetComponent<MyButton>() == null)
+			listCover.AddRange(childrenOf(goTapped.transform.parent).Where(go => depthOf(go) > depthOf(goTapped)));
+		}
+		foreach (GameObject goCover in listCover)
+		{
+			if (goCover.activeSelf && goCover.GetComponent<BoxCollider>() != null && goCover.GetComponent<BoxCollider>().enabled
+				&& goCover.GetComponent<MyButton>() == null)
 			{
-				return "covered by " + pathOf(goChild);
+				return "covered by " + pathOf(goCover);
 			}
 		}
 		if (goTapped.GetComponent<MyButton>() == null)
@@ -116,6 +121,16 @@ public static class Host
 		goTapped.SendMessage("OnClick");
 		EngineLoop.runUntilIdle();
 		return null;
+	}
+
+	static List<GameObject> childrenOf(Transform tr)
+	{
+		return Enumerable.Range(0, tr.childCount).Select(i => tr.GetChild(i).gameObject).ToList();
+	}
+
+	static int depthOf(GameObject go)
+	{
+		return go.GetComponent<UIWidget>() == null ? 0 : go.GetComponent<UIWidget>().depth;
 	}
 
 	public static string pathOf(GameObject go)

@@ -269,8 +269,17 @@ public class MypageTests : TestScene
 		tap(strPopUp + "OK");
 		Assert.NotNull(find("KakinMenu"));
 
+		// Unpaid, the set's lock takes the tap.
+		Assert.StartsWith("covered by", Host.tap("Menu/SSSet"));
+		Assert.Null(find("Middle/SSSet(Clone)"));
+
+		PPManager.instance.setPPPurchase("yotumegami_short_story");
+		load("Mypage");
 		tap("Menu/SSSet");
 		Assert.NotNull(find("Middle/SSSet(Clone)/Lockmoji"));
+		// Bought, but an ending is missing: the endings lock lies over the characters.
+		Assert.StartsWith("covered by", Host.tap("Middle/SSSet(Clone)/Chara05"));
+		Assert.Null(Application.strRequestedLevel);
 		tap("Middle/SSSet(Clone)/Close");
 		Assert.Null(find("Middle/SSSet(Clone)"));
 
