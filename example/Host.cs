@@ -170,7 +170,6 @@ public static class Host
 		{
 			sb.AppendLine("ad network: interstitial asked for (" + AdNetworkInterstitial.strLastRequest + ")");
 			iInterstitialShown = AdNetworkInterstitial.iShowCount;
-		iMoviePlayed = 0;
 		}
 		GameObject goMovie = GameObject.Find("AdfurikunMovieRewardUtility");
 		if (goMovie != null && goMovie.GetComponent<AdfurikunMovieRewardUtility>().iPlayCount != iMoviePlayed)
@@ -298,6 +297,11 @@ public static class Host
 				Console.WriteLine("exception: " + ex.GetType().Name + ": " + ex.Message);
 			}
 			Console.Write(screen());
+		}
+		// Input ended with the app still in this scene: it closes, and Unity tells every object so.
+		if (Application.strRequestedLevel == null && !Application.bQuitRequested)
+		{
+			EngineLoop.sendToAll("OnApplicationQuit", null);
 		}
 		PlayerPrefs.Save();
 		return 0;
