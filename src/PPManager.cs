@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// The saved progress and purchases. A purchase is saved as "1" under "Purchase_" and its
-/// product id, apart from the rest of the save, so that resetting the save keeps it.
+/// product id, apart from the rest of the save, so that the home menu's reset keeps it; the
+/// stage-clear screen's All_delete (PlayerPrefs.DeleteAll) wipes purchases too.
 /// </summary>
 public class PPManager : MonoBehaviour
 {

@@ -192,6 +192,7 @@ public class ResultTests : TestScene
 		sameDay(false);
 		open();
 		tap("Menu/Help");
+		Assert.Equal("help1", sprite("Middle/Help(Clone)").spriteName);
 		tap("Middle/Help(Clone)");
 		Assert.Equal("help1", sprite("Middle/Help(Clone)").spriteName);
 		for (int i = 0; i < 4; i++)
@@ -200,7 +201,9 @@ public class ResultTests : TestScene
 		}
 		Assert.Null(find("Middle/Help(Clone)"));
 
+		// The counter starts again at 1, so a second opening still shows its first page.
 		tap("Menu/Help");
+		Assert.Equal("help1", sprite("Middle/Help(Clone)").spriteName);
 		tap("Middle/Help(Clone)/Close");
 		Assert.Null(find("Middle/Help(Clone)"));
 	}
