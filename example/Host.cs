@@ -283,10 +283,6 @@ public static class Host
 				{
 					strRefused = tap(strLine);
 				}
-				if (Application.bQuitRequested)
-				{
-					EngineLoop.sendToAll("OnApplicationQuit", null);
-				}
 				if (strRefused != null)
 				{
 					Console.WriteLine("(tap not delivered: " + strRefused + ")");
@@ -298,8 +294,9 @@ public static class Host
 			}
 			Console.Write(screen());
 		}
-		// Input ended with the app still in this scene: it closes, and Unity tells every object so.
-		if (Application.strRequestedLevel == null && !Application.bQuitRequested)
+		// Application.Quit() or the end of input closes the app in this scene, and Unity tells every
+		// object so; after a scene change the app goes on.
+		if (Application.strRequestedLevel == null)
 		{
 			EngineLoop.sendToAll("OnApplicationQuit", null);
 		}
