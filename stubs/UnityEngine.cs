@@ -88,7 +88,11 @@ namespace UnityEngine
 		/// <summary>A new MonoBehaviour gets Awake and Start at the engine's next step.</summary>
 		public Component AddComponent(Type type)
 		{
-			Component c = (Component)Activator.CreateInstance(type);
+			return add((Component)Activator.CreateInstance(type));
+		}
+
+		Component add(Component c)
+		{
 			c.gameObject = this;
 			listComponent.Add(c);
 			if (c is MonoBehaviour)
@@ -140,12 +144,7 @@ namespace UnityEngine
 			go.transform.parent = trParent;
 			foreach (Component c in listComponent)
 			{
-				Component cNew = c.copyTo(go);
-				go.listComponent.Add(cNew);
-				if (cNew is MonoBehaviour)
-				{
-					EngineLoop.listPending.Add((MonoBehaviour)cNew);
-				}
+				go.add(c.copy());
 			}
 			foreach (Transform tr in transform.listChild.ToList())
 			{
@@ -165,11 +164,9 @@ namespace UnityEngine
 			return gameObject.GetComponent<T>();
 		}
 
-		internal Component copyTo(GameObject go)
+		internal Component copy()
 		{
-			Component c = (Component)MemberwiseClone();
-			c.gameObject = go;
-			return c;
+			return (Component)MemberwiseClone();
 		}
 	}
 
