@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System;
 using MyLib;
 
@@ -561,13 +562,13 @@ public class GalleryManager : MonoBehaviour
 	IEnumerator scGoToNextScene(string[] strNextSceneName)
 	{
 		AudioManager.instance._Play("button");
-		AudioManager.instance._StopEffect("gallery", float.Parse(strNextSceneName[1]));
+		AudioManager.instance._StopEffect("gallery", float.Parse(strNextSceneName[1], CultureInfo.InvariantCulture));
 
 		goAllNotActive.SetActive(true);
 		goFade.SetActive(true);
-		goFade.GetComponent<TweenAlpha>().duration = float.Parse(strNextSceneName[1]);
+		goFade.GetComponent<TweenAlpha>().duration = float.Parse(strNextSceneName[1], CultureInfo.InvariantCulture);
 
-		yield return new WaitForSeconds(float.Parse(strNextSceneName[1]));
+		yield return new WaitForSeconds(float.Parse(strNextSceneName[1], CultureInfo.InvariantCulture));
 
 		AppManager.instance.strLoadScene = strNextSceneName[0].ToString();
 		AppManager.instance.setMoveScene("Load");

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Text;
 using MyLib;
@@ -503,7 +504,7 @@ public class ResultManager : MonoBehaviour
 		}
 		// The add is not capped here, but NGUI clamps fillAmount to 0..1: 0.9 plus 0.2 is shown and
 		// saved as 1.
-		goPowerGauge.GetComponent<UISprite>().fillAmount += float.Parse(strArrArgs[0]);
+		goPowerGauge.GetComponent<UISprite>().fillAmount += float.Parse(strArrArgs[0], CultureInfo.InvariantCulture);
 		//10カ所以上あった場合の対処
 		float fPowerAfter1 = goPowerGauge.GetComponent<UISprite>().fillAmount;
 		fPowerAfter1 = setMarumeProccese(fPowerAfter1);

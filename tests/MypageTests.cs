@@ -165,6 +165,7 @@ public class MypageTests : TestScene
 	[InlineData(0.24f, false)]
 	public void StartingAStageSpendsItsCostWhenThereIsEnough(float fStamina, bool bStarts)
 	{
+		commaDecimals();
 		later(fStamina);
 		tap("Menu/StgSelect");
 		tap(strList + "Stg9Btn");
@@ -188,6 +189,7 @@ public class MypageTests : TestScene
 	[Fact]
 	public void TooLittleStaminaLeadsToTheTicketsOrTheShop()
 	{
+		commaDecimals();
 		later(0.05f, 0, 1);
 		tap("Menu/StgSelect");
 		tap(strList + "Stg9Btn");

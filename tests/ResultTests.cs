@@ -81,6 +81,7 @@ public class ResultTests : TestScene
 		Assert.Equal(1, PlayerPrefs.GetInt("kaifuku_ticket_senbei"));
 		tap(strPopUp + "OK");
 
+		commaDecimals();
 		tap("Header/Senbei");
 		tap(strPopUp + "Recovery/Recovery20");
 		Assert.Equal("70/100", label("Header/PowerText"));

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -16,6 +17,16 @@ public abstract class TestScene
 		PlayerPrefs.strFilePath = Path.Combine(Path.GetTempPath(), "tests-" + GetType().Name + ".prefs");
 		PlayerPrefs.reload();
 		PlayerPrefs.DeleteAll();
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+	}
+
+	/// <summary>A device whose locale writes decimals with a comma and groups digits with a dot.</summary>
+	protected static void commaDecimals()
+	{
+		CultureInfo ci = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		ci.NumberFormat.NumberDecimalSeparator = ",";
+		ci.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = ci;
 	}
 
 	protected static MonoBehaviour load(string strScene, int iStage = 0)
