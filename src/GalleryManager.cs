@@ -226,6 +226,7 @@ public class GalleryManager : MonoBehaviour
 		goGalleryDetail.SetActive(true);
 
 
+		StopCoroutine("scResetChara");
 		setFullBody(strArrArgs[0]);
 		setBody(strArrArgs[0]);
 		setFace("1", strArrArgs[0]);

@@ -251,7 +251,15 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
 				return null;
 			}
-			return StartCoroutine((IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 1 ? new object[] { value } : null));
+			Coroutine c = StartCoroutine((IEnumerator)mi.Invoke(this, mi.GetParameters().Length == 1 ? new object[] { value } : null));
+			c.strName = methodName;
+			return c;
+		}
+
+		/// <summary>Stops this object's coroutines that were started by that name.</summary>
+		public void StopCoroutine(string methodName)
+		{
+			EngineLoop.stop(this, methodName);
 		}
 	}
 
@@ -262,6 +270,7 @@ namespace UnityEngine
 		internal float fWake;
 		internal Coroutine waitFor;
 		internal bool bDone;
+		internal string strName;
 	}
 
 	public class WaitForSeconds
@@ -606,6 +615,14 @@ namespace UnityEngine
 			listCoroutine.Add(c);
 			step(c);
 			return c;
+		}
+
+		internal static void stop(MonoBehaviour owner, string strName)
+		{
+			foreach (Coroutine c in listCoroutine.Where(c => c.owner == owner && c.strName == strName))
+			{
+				c.bDone = true;
+			}
 		}
 
 		static void step(Coroutine c)
