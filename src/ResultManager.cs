@@ -590,6 +590,7 @@ public class ResultManager : MonoBehaviour
 		AudioManager.instance._Play("cancel");
 		Destroy(goHelp);
 		goHelp = null;
+		iHelpCounter = 1;
 	}
 	public void setNextHelp()
 	{

@@ -202,11 +202,17 @@ public class ResultTests : TestScene
 		}
 		Assert.Null(find("Middle/Help(Clone)"));
 
-		// The counter starts again at 1, so a second opening still shows its first page.
+		// The counter starts again at 1, so a second opening still shows its first page, and so
+		// does one after a close half-way.
 		tap("Menu/Help");
 		Assert.Equal("help1", sprite("Middle/Help(Clone)").spriteName);
+		tap("Middle/Help(Clone)");
 		tap("Middle/Help(Clone)/Close");
 		Assert.Null(find("Middle/Help(Clone)"));
+		tap("Menu/Help");
+		Assert.Equal("help1", sprite("Middle/Help(Clone)").spriteName);
+		tap("Middle/Help(Clone)");
+		Assert.Equal("help2", sprite("Middle/Help(Clone)").spriteName);
 	}
 
 	[Fact]
