@@ -257,7 +257,7 @@ public class Stg9 : StgBase
 
 		AudioManager.instance._Play("button");
         //選択したボタンの色を濃くする
-        ((GameObject)goQuestionMenu.transform.FindChild("Ans" + strArrArgs[(int)GC_GameManager.enumTalkDataMenu.iAnsData]).gameObject).GetComponent<TweenColor>().enabled
+        goQuestionMenu.transform.FindChild("Ans" + strArrArgs[(int)GC_GameManager.enumTalkDataMenu.iAnsData]).gameObject.GetComponent<TweenColor>().enabled
             = true;
 
         //選択肢を消して背景を元に戻す
@@ -414,10 +414,10 @@ public class Stg9 : StgBase
     }
 
     //話す順番を管理して，背景を切り替える場合の処理
-    protected override void setNextTalkOpt(string[] iTalkNo)
+    protected override void setNextTalkOpt(string[] strArrRow)
     {
         //木を投げるパート終わったら白黒に戻す
-        if (iTalkNo[(int)GC_GameManager.enumTalkData.iSelectStateName] == "87")
+        if (strArrRow[(int)GC_GameManager.enumTalkData.iSelectStateName] == "87")
         {
             // States 87 and 140 both set the gray flag and restart the background TweenColor.
             // State 147 instead sets the sprite colour to opaque white directly.
@@ -425,14 +425,14 @@ public class Stg9 : StgBase
             goBg.GetComponent<TweenColor>().enabled = true;
         }
 		//泣きたいと答えた後
-		else if(iTalkNo[(int)GC_GameManager.enumTalkData.iSelectStateName] == "140")
+		else if(strArrRow[(int)GC_GameManager.enumTalkData.iSelectStateName] == "140")
 		{
 			bBgGlayColor = true;
 			goBg.GetComponent<TweenColor>().enabled = true;
 		} 
 
 		//背景を白に切り替える
-		else if(iTalkNo[(int)GC_GameManager.enumTalkData.iSelectStateName] == "147")
+		else if(strArrRow[(int)GC_GameManager.enumTalkData.iSelectStateName] == "147")
 		{
 			goBg.GetComponent<UISprite>().color = new Color32(255, 255, 255, 255);
 		}

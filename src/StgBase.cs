@@ -269,7 +269,7 @@ public abstract class StgBase : MonoBehaviour
 		return false;
 	}
 
-	protected virtual void setNextTalkOpt(string[] iTalkNo)
+	protected virtual void setNextTalkOpt(string[] strArrRow)
 	{
 	}
 
