@@ -521,13 +521,9 @@ public class ResultManager : MonoBehaviour
 		//スタミナバグ解消用「1.6000000014」みたいな形のものがなくなるようにするための処理
 		if(fTargetNum.ToString().Length > 3)
 		{
-			float fWaza1 = fTargetNum;
-
-			double dWaza2 = (double)fWaza1;
-			double dWaza3 = System.Math.Round(dWaza2,2);
 			// The value is rounded as a double and cast back to float, so the result is the float
 			// nearest the rounded value.
-			fTargetNum = (float)dWaza3;
+			fTargetNum = (float)System.Math.Round(fTargetNum,2);
 			return fTargetNum;
 		}
 		else
