@@ -571,7 +571,7 @@ public class GalleryManager : MonoBehaviour
 
 		yield return new WaitForSeconds(float.Parse(strNextSceneName[1], CultureInfo.InvariantCulture));
 
-		AppManager.instance.strLoadScene = strNextSceneName[0].ToString();
+		AppManager.instance.strLoadScene = strNextSceneName[0];
 		AppManager.instance.setMoveScene("Load");
 	}
 

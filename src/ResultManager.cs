@@ -252,7 +252,7 @@ public class ResultManager : MonoBehaviour
 		//以下でやりたい処理
 		yield return new WaitForSeconds(4);
 
-		AppManager.instance.strLoadScene = strNextSceneName[0].ToString();
+		AppManager.instance.strLoadScene = strNextSceneName[0];
 		AppManager.instance.setMoveScene("Load");
 	}
 
